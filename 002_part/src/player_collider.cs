@@ -4,6 +4,8 @@ using UnityEngine;
 [Serializable]
 public partial class player_collider : MonoBehaviour
 {
+	public float pushPower;
+
 	public player_collider()
 	{
 		pushPower = 2f;
