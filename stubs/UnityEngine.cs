@@ -77,7 +77,9 @@ namespace UnityEngine
 		// Runs to the first yield now; the player loop resumes it.
 		public void StartCoroutine (IEnumerator routine) => PlayerLoop.Resume (new PlayerLoop.Routine { steps = routine });
 
-		public void Invoke (string method, float time) => StartCoroutine (CallLater (method, time));
+		public void Invoke (string method, float time) => PlayerLoop.Resume (new PlayerLoop.Routine { steps = CallLater (method, time), invoke = (this, method) });
+
+		public void CancelInvoke (string method) => PlayerLoop.routines.RemoveAll (r => r.invoke == (this, method));
 
 		IEnumerator CallLater (string method, float time)
 		{
@@ -94,6 +96,7 @@ namespace UnityEngine
 			public IEnumerator steps;
 			public double wakeAt;
 			public int frame;
+			public (MonoBehaviour, string) invoke;
 		}
 
 		internal static List<Routine> routines = new List<Routine> ();

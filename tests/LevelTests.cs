@@ -94,10 +94,11 @@ public class LevelTests : Fresh
 	public void J16_FinishCompletesAndAddsToTheSavedScore ()
 	{
 		PlayerPrefs.SetInt ("Score", 100);
+		Click ("Hurdle");
 		Assert.Contains ("[sound level complete]", Said ("FinishLine", 1.9f));
 		Assert.False (Host.car.GetComponent<RCC_CarControllerV3> ().engineRunning);
-		Assert.Equal (475, PlayerPrefs.GetInt ("Score"));
-		Assert.Equal ("Total Score: 475", Host.level.totalScore_txt.text);
+		Assert.Equal (425, PlayerPrefs.GetInt ("Score"));
+		Assert.Equal ("Total Score: 425", Host.level.totalScore_txt.text);
 		Assert.False (Host.level.success_pnl.activeSelf);
 		Host.Run (0.2f);
 		Assert.True (Host.level.success_pnl.activeSelf);
@@ -127,11 +128,11 @@ public class LevelTests : Fresh
 		Click ("PauseUnPause", 0.9f);
 		Assert.True (Host.level.pause_pnl.activeSelf);
 		Assert.Equal (1, Time.timeScale);
-		Host.Run (0.2f);
-		Assert.Equal (0, Time.timeScale);
-		Click ("PauseUnPause");
+		Click ("PauseUnPause", 1);
 		Assert.False (Host.level.pause_pnl.activeSelf);
 		Assert.Equal (1, Time.timeScale);
+		Click ("PauseUnPause", 1.1f);
+		Assert.Equal (0, Time.timeScale);
 	}
 
 	[Fact]

@@ -189,9 +189,8 @@ public class GamePlay : MonoBehaviour {
 			int score = 375;
             // Stops the engine at once so the car stays still during the delay before the panel.
             player[carIndex].GetComponent<RCC_CarControllerV3>().engineRunning = false;
-			// The stored total grows by the full 375.
-			Score (score);
 			score = score - player [carIndex].GetComponent<PlayerController> ().hits * 50;
+			Score (score);
 			// WaitForSeconds uses scaled time, so a timeScale of 0 holds the panel back.
 			yield return new WaitForSeconds (2f);
 			playerCarControls.SetActive (false);
@@ -241,6 +240,7 @@ public class GamePlay : MonoBehaviour {
 			gameEnd = false;
 			pause = true;
 			pause_pnl.SetActive (false);
+			CancelInvoke ("TimeStop");
 			Time.timeScale = 1;
 		}
 	}
