@@ -21,13 +21,8 @@ public partial class player_collider : MonoBehaviour
 		// Downward moves steeper than -0.3 mean landing on top, which must not push.
 		if ( hit.moveDirection.y >= -0.3f )
 		{
-			float vecValue = hit.moveDirection.x;
-			float vecValue0 = 0;
-			Vector3 vecBase;
-			Vector3 vecValue1 = hit.moveDirection;
 			// Zero y keeps the push horizontal; existing velocity is overwritten.
-			vecBase = new Vector3( vecValue, vecValue0, vecValue1.z );
-			rigidbody.velocity = vecBase * pushPower;
+			rigidbody.velocity = new Vector3( hit.moveDirection.x, 0, hit.moveDirection.z ) * pushPower;
 		}
 	}
 
