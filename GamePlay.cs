@@ -231,12 +231,12 @@ public class GamePlay : MonoBehaviour {
 
 		// The panel shows at once, but time stops one second later through Invoke, which still
 		// runs because time is not yet scaled to 0.
-		if ((pause)) {
+		if (pause) {
 			gameEnd = true;
 			pause = false;
 			pause_pnl.SetActive (true);
 			Invoke ("TimeStop",1f);
-		} else if ((!pause)) {
+		} else if (!pause) {
 			gameEnd = false;
 			pause = true;
 			pause_pnl.SetActive (false);
@@ -306,7 +306,7 @@ public class GamePlay : MonoBehaviour {
 		}
 		// Any positive volume mutes. volumeSprite[0] is the muted icon and [1] the sound-on icon,
 		// so it needs two entries.
-		if ((AudioListener.volume > 0)) {
+		if (AudioListener.volume > 0) {
 			AudioListener.volume = 0f;
 			volumeBtn.image.sprite = volumeSprite [0];
 		} else {

@@ -124,7 +124,7 @@ public class MainMenu : MonoBehaviour {
 
 	public void Volume ()
 	{
-		if ((AudioListener.volume > 0)) {
+		if (AudioListener.volume > 0) {
 			AudioListener.volume = 0f;
 			volumeBtn.image.sprite = volumeSprite [0];
 		} else {
