@@ -247,12 +247,11 @@ public class GamePlay : MonoBehaviour {
 
 	public void Score (int scoreValu)
 	{
-		int GetScore = 0;
 		// A missing key reads as 0. The total adds up across all levels and sessions.
-		GetScore = PlayerPrefs.GetInt ("Score");
-		GetScore = GetScore + scoreValu;
-		PlayerPrefs.SetInt ("Score",GetScore);
-		totalScore_txt.text = "Total Score: " + GetScore.ToString ();
+		int totalScore = PlayerPrefs.GetInt ("Score");
+		totalScore = totalScore + scoreValu;
+		PlayerPrefs.SetInt ("Score",totalScore);
+		totalScore_txt.text = "Total Score: " + totalScore.ToString ();
 	}
 	public void TimeStop ()
 	{
